@@ -7,6 +7,7 @@ using Xunit;
 
 namespace Security.Tests
 {
+    [Collection("Accounts directory")]
     public class WindowsTests
     {
         [Fact]
