@@ -54,7 +54,7 @@ namespace CSI.Core.UI
             using (var dialog = new Form())
             {
                 var label = new Label { Text = "Enter the account name (DOMAIN\\user):", Location = new Point(12, 12), AutoSize = true };
-                var textBox = new TextBox { Name = "textBox_Account", Location = new Point(12, 36), Width = 300 };
+                var textBox = new TextBox { Location = new Point(12, 36), Width = 300 };
                 var ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Location = new Point(156, 70) };
                 var cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Location = new Point(237, 70) };
                 dialog.Text = "Select User";

@@ -2,7 +2,6 @@
 // file named by STUB_ACCOUNTS, one account a line: its name (DOMAIN\user or user@domain), one
 // space, then its password, which is the rest of the line. No account is built in.
 using System;
-using System.Collections.Generic;
 using System.IO;
 
 namespace CSI.Core
