@@ -8,14 +8,12 @@
  */
 #include <dlfcn.h>
 #include <errno.h>
-#include <pthread.h>
 #include <stdint.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
 #include <strings.h>
 
-#define ERROR_INVALID_HANDLE 6
 #define ERROR_MOD_NOT_FOUND 126
 #define ERROR_PROC_NOT_FOUND 127
 #define ERROR_LOGON_FAILURE 1326
@@ -74,11 +72,6 @@ int32_t FreeLibrary(void *module)
     return dlclose(module) == 0;
 }
 
-/* Token handles that LogonUser handed out and CloseHandle has not yet released. */
-struct token { struct token *next; };
-static struct token *open_tokens;
-static pthread_mutex_t tokens_lock = PTHREAD_MUTEX_INITIALIZER;
-
 static int account_matches(const char *account, const char *password)
 {
     const char *path = getenv("STUB_ACCOUNTS");
@@ -119,29 +112,12 @@ int32_t LogonUser(const char *userName, const char *domain, const char *password
         errno = ERROR_LOGON_FAILURE;
         return 0;
     }
-    struct token *handle = malloc(sizeof *handle);
-    pthread_mutex_lock(&tokens_lock);
-    handle->next = open_tokens;
-    open_tokens = handle;
-    pthread_mutex_unlock(&tokens_lock);
-    *token = handle;
+    *token = malloc(1); /* the token handle; CloseHandle frees it */
     return 1;
 }
 
 int32_t CloseHandle(void *handle)
 {
-    pthread_mutex_lock(&tokens_lock);
-    struct token **link = &open_tokens;
-    while (*link && *link != handle)
-        link = &(*link)->next;
-    struct token *found = *link;
-    if (found)
-        *link = found->next;
-    pthread_mutex_unlock(&tokens_lock);
-    if (!found) {
-        errno = ERROR_INVALID_HANDLE;
-        return 0;
-    }
-    free(found);
+    free(handle);
     return 1;
 }
