@@ -10,7 +10,6 @@ using Xunit;
 
 namespace Security.Tests
 {
-    [Collection("Accounts directory")]
     public class PageTests : IDisposable
     {
         private const string AccountKey = "VELMERIX.VontuConnector.UserAccount";

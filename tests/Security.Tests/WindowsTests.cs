@@ -7,7 +7,6 @@ using Xunit;
 
 namespace Security.Tests
 {
-    [Collection("Accounts directory")]
     public class WindowsTests
     {
         [Fact]
