@@ -99,7 +99,7 @@ namespace Alvovio.VELMERIX.Reusables
         {
             // With Multiline, ^ anchors at each line start. For key "Port" under IgnoreCase, "
             // port = 8080" matches, and the match stops before the line break.
-            return string.Format("^[\\s]*{0}[\\s]*=[^\r\n]*", keyName);
+            return string.Format("^[ \t]*{0}[\\s]*=[^\r\n]*", keyName);
         }
 
         private static string GetConfigurationKeyEntry(string keyName, string value)
@@ -148,6 +148,11 @@ namespace Alvovio.VELMERIX.Reusables
         {
             string configurationKeyEntry = GetConfigurationKeyEntry(keyName, value);
             StringBuilder fileContent = FileContent;
+            // A last line without a line break gets one, so the entry starts a line of its own.
+            if (fileContent.Length > 0 && fileContent[fileContent.Length - 1] != '\n')
+            {
+                fileContent.AppendLine();
+            }
             // AppendLine adds Environment.NewLine after the entry before the file is rewritten.
             fileContent.AppendLine(configurationKeyEntry);
             WriteToFile(fileContent);

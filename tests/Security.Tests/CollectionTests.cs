@@ -14,16 +14,25 @@ namespace Security.Tests
             public string Name { get; }
         }
 
+        private class CapacityCollection : AssociativeCollection
+        {
+            public CapacityCollection() : base(4) { }
+            public void Add(string name) { BaseAdd(name, name); }
+            public int IndexOf(string name) { return BaseIndexOf(name); }
+        }
+
         [Fact]
         public void KeyedCollectionAddsInsertsLooksUpAndRemoves()
         {
             var collection = new GenericCollection<Entry>();
+            var added = new List<string>();
+            collection.ItemAdded += (sender, e) => added.Add(e.Item.Name);
             var b = new Entry("b");
-            collection.Add(new Entry("a"));
-            collection.Add(b);
+            collection.AddRange(new[] { new Entry("a"), b });
             collection.Insert(1, new Entry("c"));
 
             Assert.Equal(new[] { "a", "c", "b" }, collection.Cast<Entry>().Select(e => e.Name));
+            Assert.Equal(new[] { "a", "b", "c" }, added);
             Assert.Same(b, collection["B"]);
             Assert.Same(b, collection[2]);
             Assert.Equal(2, collection.IndexOf(b));
@@ -82,6 +91,16 @@ namespace Security.Tests
 
             Assert.Null(collection["a"]);
             Assert.Equal(0, collection.IndexOf(new Entry("z")));
+        }
+
+        [Fact]
+        public void CapacityCollectionFindsTheIndexOfTheNameWithItsCase()
+        {
+            var collection = new CapacityCollection();
+            collection.Add("Key");
+            collection.Add("key");
+
+            Assert.Equal(1, collection.IndexOf("key"));
         }
 
         [Fact]

@@ -50,7 +50,7 @@ namespace Security.Tests
 
             object value;
             Assert.Equal(1, cache.Count);
-            Assert.True(cache.Retrieve("dropped", out value));
+            Assert.False(cache.Retrieve("dropped", out value));
             Assert.Null(value);
             Assert.True(cache.Retrieve("kept", out value));
             Assert.Same(kept, value);
@@ -153,6 +153,10 @@ namespace Security.Tests
             file.WriteValue("Port", "8080");
             file.WriteValue("Extra", "1");
             Assert.Equal("# settings\nPort=8080\nName=a=b\nExtra=1" + Environment.NewLine, File.ReadAllText(path));
+
+            File.WriteAllText(path, "Host=db");
+            new KeyValueBasedConfigurationFile(path).WriteValue("Port", "80");
+            Assert.Equal("Host=db" + Environment.NewLine + "Port=80" + Environment.NewLine, File.ReadAllText(path));
             File.Delete(path);
         }
 

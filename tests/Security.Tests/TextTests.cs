@@ -41,6 +41,7 @@ namespace Security.Tests
             Assert.Throws<ArgumentException>(() => ArgumentValidator.NotNullOrEmpty("p", (IEnumerable<int>)new int[0]));
 
             Assert.True(EmailValidator.ValidateEmailAddress("first.last@mail.example.com"));
+            Assert.True(EmailValidator.ValidateEmailAddress("bob@corp.example"));
             Assert.False(EmailValidator.ValidateEmailAddress("first.last@example"));
         }
 

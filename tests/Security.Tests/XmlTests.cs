@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.IO;
+using System.Threading;
 using System.Xml;
 using System.Xml.Schema;
 using Alvovio.VELMERIX.Reusables.Misc;
@@ -96,6 +98,17 @@ namespace Security.Tests
             string named = XmlDataSetGenerator<Host>.Generate(hosts, "Port");
             Assert.Contains("<Port>80</Port>", named);
             Assert.DoesNotContain("<Name>", named);
+
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("th-TH");
+            try
+            {
+                Assert.Contains("<Seen>2020-01-02T03:04:05.678</Seen>", XmlDataSetGenerator<Host>.Generate(hosts));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
     }
 }

@@ -58,12 +58,11 @@ namespace Alvovio.VELMERIX.Reusables.Caching
                 return false;
             }
 
-            // A present key whose target has been collected still returns true, with value set to
-            // null; callers must check value as well as the result.
+            // A present key whose target has been collected returns false, with value set to null.
             WeakReference weakReference = _keyWeakReferenceToValueDictionary[itemKey];
             value = weakReference.Target as TValue;            
 
-            return true;
+            return value != null;
         }
 
         /// <summary>

@@ -42,10 +42,10 @@ namespace Alvovio.VELMERIX.Reusables.Collections
 
 		protected AssociativeCollection(int capacity)
 		{
-			// Unlike the parameterless constructor, this one uses a case-sensitive equality
-			// comparer while the ordering comparer still ignores case.
+			// Unlike the parameterless constructor, this one uses case-sensitive equality and
+			// ordering comparers.
 			equalityComparer = StringComparer.InvariantCulture;
-            comparer = new CaseInsensitiveComparer(CultureInfo.InvariantCulture);
+            comparer = StringComparer.InvariantCulture;
 			Reset(capacity);
 		}
 
@@ -168,8 +168,8 @@ namespace Alvovio.VELMERIX.Reusables.Collections
 			var index = 0;
 			foreach (AssociativeCollectionEntry entry in list)
 			{
-				// The scan uses the case-insensitive ordering comparer, which can differ from the
-				// Hashtable's equality comparer when the capacity constructor is used.
+				// The scan uses the ordering comparer, which the parameterless and capacity
+				// constructors set to agree with the Hashtable's equality comparer.
 				if (comparer.Compare(entry.Name, name) == 0)
 					return index;
 				++index;

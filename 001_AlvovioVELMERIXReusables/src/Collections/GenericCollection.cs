@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Runtime.Serialization;
 
 namespace Alvovio.VELMERIX.Reusables.Collections
@@ -93,9 +94,14 @@ namespace Alvovio.VELMERIX.Reusables.Collections
                     throw new ArgumentNullException("value");
                 }
 
+                // A Name that another element holds is refused before the old item is removed, so
+                // no element is lost.
+                int existingIndex = BaseIndexOf(value.Name);
+                if (existingIndex >= 0 && existingIndex != index)
+                    throw new ArgumentException(string.Format(CultureInfo.CurrentCulture,
+                        Resource.ElementAlreadyExists, value.Name), "value");
+
                 BaseRemoveAt(index);
-                // If the new Name duplicates another element, BaseInsert throws after the old item
-                // was already removed, leaving the collection one element shorter.
                 BaseInsert(index, value.Name, value);
             }
         }
@@ -160,10 +166,16 @@ namespace Alvovio.VELMERIX.Reusables.Collections
                 if (value[i] == null)
                     throw new ArgumentException("value");
 
-            // Unlike the other overload and Add, no ItemAdded event is raised; a duplicate name
+            // ItemAdded is raised for each item, as in the other overload; a duplicate name
             // midway leaves earlier items added.
             for (int i = 0; i < value.Length; i++)
+            {
                 BaseAdd((value[i]).Name, value[i]);
+                if (m_ItemAdded != null)
+                {
+                    m_ItemAdded(this, new GenericItemEventArgs<T>(value[i]));
+                }
+            }
         }
 
         public void AddRange(GenericCollection<T> value)

@@ -5,6 +5,7 @@ using Alvovio.VELMERIX.Reusables.Validation;
 using System.Data;
 using System.Reflection;
 using System.Diagnostics.CodeAnalysis;
+using System.Globalization;
 
 namespace Alvovio.VELMERIX.Reusables.Misc
 {
@@ -80,7 +81,7 @@ namespace Alvovio.VELMERIX.Reusables.Misc
                 {
                     if (value != null)
                     {
-                        value = ((DateTime)value).ToString("yyyy-MM-ddTHH:mm:ss.fff");
+                        value = ((DateTime)value).ToString("yyyy-MM-ddTHH:mm:ss.fff", CultureInfo.InvariantCulture);
                         if (value.ToString().Length > 23) value = value.ToString().Remove(23);
                     }
                 }

@@ -13,7 +13,7 @@ namespace Alvovio.VELMERIX.Reusables.Validation
         public static bool ValidateEmailAddress(string emailAddress)
         {
             string emailPattern =
-            @"^([\w-\.]+)@((\[[0-9]{1,3}\.[0-9]{1,3}\.[0-9]{1,3}\.)|(([\w-]+\.)+))([a-zA-Z]{2,5}|[0-9]{1,3})(\]?)$";
+            @"^([\w-\.]+)@((\[[0-9]{1,3}\.[0-9]{1,3}\.[0-9]{1,3}\.)|(([\w-]+\.)+))([a-zA-Z]{2,}|[0-9]{1,3})(\]?)$";
 
             // Regex.Match throws ArgumentNullException when emailAddress is null, so null input
             // throws rather than returning false.
