@@ -105,7 +105,8 @@ namespace Alvovio.VELMERIX.VontuConnector.CA
                     }
                 }
             }
-            return base.OnControlLeave(sender, ea);
+            // A check or store that threw keeps the page, as a failed check does.
+            return isValid && base.OnControlLeave(sender, ea);
         }
         #endregion
         #region Configuration Parameter Methods

@@ -58,6 +58,20 @@ namespace Security.Tests
             return page.ValidateInputs(out message) ? null : message.ToString();
         }
 
+        private void WhenAWindowOpens(Action<Form> act)
+        {
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += delegate
+            {
+                var window = Application.OpenForms.Cast<Form>().FirstOrDefault(form => form != _host);
+                if (window == null)
+                    return;
+                timer.Stop();
+                act(window);
+            };
+            timer.Start();
+        }
+
         [Fact]
         public void FirstEntryShowsTheCurrentUserAndLaterEntriesTheStoredAccount()
         {
@@ -99,6 +113,19 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void NextStaysWhenTheDirectoryCannotBeRead()
+        {
+            var page = EnterPage();
+            page.UserName = @"CORP\alice";
+            page.Password = "correct horse";
+            WhenAWindowOpens(message => message.Close());
+
+            using (new FileStream(_directory, FileMode.Open, FileAccess.Read, FileShare.None))
+                Assert.False(Leave(page, WizardNavigationCommand.Next));
+            Assert.Empty(UIActivity.UIInstance.ExecutionContext.Properties);
+        }
+
+        [Fact]
         public void BackLeavesWithoutChecksOrStoring()
         {
             var page = EnterPage();
@@ -126,17 +153,11 @@ namespace Security.Tests
         public void PickingAUserFillsTheBoxAndMovesOnToThePassword()
         {
             var page = EnterPage();
-            var timer = new Timer { Interval = 100 };
-            timer.Tick += delegate
+            WhenAWindowOpens(picker =>
             {
-                var picker = Application.OpenForms.Cast<Form>().FirstOrDefault(form => form != _host);
-                if (picker == null)
-                    return;
-                timer.Stop();
                 picker.Controls.OfType<TextBox>().First().Text = @"CORP\carol";
                 ((Button)picker.AcceptButton).PerformClick();
-            };
-            timer.Start();
+            });
 
             ((Button)page.Controls["button_PickUserName"]).PerformClick();
 
