@@ -98,8 +98,10 @@ namespace Alvovio.VELMERIX.Reusables.Collections
                 // no element is lost.
                 int existingIndex = BaseIndexOf(value.Name);
                 if (existingIndex >= 0 && existingIndex != index)
+                {
                     throw new ArgumentException(string.Format(CultureInfo.CurrentCulture,
                         Resource.ElementAlreadyExists, value.Name), "value");
+                }
 
                 BaseRemoveAt(index);
                 BaseInsert(index, value.Name, value);
