@@ -66,17 +66,16 @@ namespace Alvovio.VELMERIX.Reusables.Converters
         {
             // Empty entries are dropped, so "1,,2," yields [1, 2]; non-numeric entries throw
             // FormatException.
-            string[] stringAgencyGuids = inputIntegerString.Split(new string[] { separator.ToString() }, StringSplitOptions.RemoveEmptyEntries);
-            Converter<string, int> conversionMethod = Convert.ToInt32;
-            int[] integerAgencyGuids = Array.ConvertAll<string, int>(stringAgencyGuids, conversionMethod);
+            string[] integerStrings = inputIntegerString.Split(new string[] { separator.ToString() }, StringSplitOptions.RemoveEmptyEntries);
+            int[] integers = Array.ConvertAll<string, int>(integerStrings, Convert.ToInt32);
 
-            IList<int> finalAgencyGuids = new List<int>();
-            for (int agencyGuids = 0; agencyGuids < integerAgencyGuids.Length; agencyGuids++)
+            IList<int> integerList = new List<int>();
+            for (int index = 0; index < integers.Length; index++)
             {
-                finalAgencyGuids.Add(integerAgencyGuids[agencyGuids]);
+                integerList.Add(integers[index]);
             }
 
-            return finalAgencyGuids;
+            return integerList;
         }
 
         public static TOutput[] ConvertAll<TInput, TOutput> (IList<TInput> list, Converter<TInput, TOutput> converter)
