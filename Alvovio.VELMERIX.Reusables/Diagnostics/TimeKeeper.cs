@@ -25,8 +25,7 @@ namespace Alvovio.VELMERIX.Reusables.Diagnostics
         /// </summary>
         public ScopeEntryExitOperations IncludeTime()
         {            
-            var scopeBlock = new ScopeEntryExitOperations(_stopWatch.Start, _stopWatch.Stop);
-            return scopeBlock;
+            return new ScopeEntryExitOperations(_stopWatch.Start, _stopWatch.Stop);
         }
 
         /// <summary>
@@ -35,9 +34,7 @@ namespace Alvovio.VELMERIX.Reusables.Diagnostics
         /// </summary>
         public ScopeEntryExitOperations ExcludeTime()
         {
-            ScopeEntryExitOperations scopeBlock = new ScopeEntryExitOperations(_stopWatch.Stop, 
-                                                                         _stopWatch.Start);
-            return scopeBlock;
+            return new ScopeEntryExitOperations(_stopWatch.Stop, _stopWatch.Start);
         }
 
         /// <summary>
@@ -46,16 +43,12 @@ namespace Alvovio.VELMERIX.Reusables.Diagnostics
         /// </summary>
         public static ScopeEntryExitOperations IncludeTime(Stopwatch stopWatch)
         {
-            ScopeEntryExitOperations scopeBlock = new ScopeEntryExitOperations(stopWatch.Start,
-                                                                         stopWatch.Stop);
-            return scopeBlock;
+            return new ScopeEntryExitOperations(stopWatch.Start, stopWatch.Stop);
         }
 
         public static ScopeEntryExitOperations ExcludeTime(Stopwatch stopWatch)
         {
-            ScopeEntryExitOperations scopeBlock = new ScopeEntryExitOperations(stopWatch.Stop,
-                                                                         stopWatch.Start);
-            return scopeBlock;
+            return new ScopeEntryExitOperations(stopWatch.Stop, stopWatch.Start);
         }
     }
 }

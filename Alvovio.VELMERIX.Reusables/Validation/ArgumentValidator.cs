@@ -25,7 +25,7 @@ namespace Alvovio.VELMERIX.Reusables.Validation
 
         public static void NotNullOrEmpty(string parameter, string value)
         {
-            if ((string.IsNullOrEmpty(value)))
+            if (string.IsNullOrEmpty(value))
             {
                 throw (new ArgumentException(parameter));
             }
